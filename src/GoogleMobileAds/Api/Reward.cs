@@ -1,0 +1,19 @@
+using System;
+
+namespace GoogleMobileAds.Api {
+
+  /// <summary>
+  /// Event data for a granted reward, giving its type and amount.
+  /// </summary>
+  public class Reward : EventArgs {
+
+    public string Type {
+      get; set;
+    }
+    
+    public double Amount {
+      get; set;
+    }
+  }
+
+}

@@ -1,0 +1,9 @@
+using System;
+
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+    public MonoPInvokeCallbackAttribute(Type type)
+    {
+
+    }
+}
