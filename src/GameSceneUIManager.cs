@@ -128,6 +128,7 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
     void ShowRateUsDialog() {
         GlobalVariables.CurrentGameTurn++;
         if (GlobalVariables.CurrentGameTurn == 5 && PlayerPrefs.GetInt("Rated") == 0) {
+            DialogManager.Instance.ShowDialog(DialogType.RateUsDialog);
         }
     }
 

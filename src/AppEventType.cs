@@ -1,0 +1,6 @@
+/// <summary>
+/// Kinds of event sent through AppEventDispatcher.
+/// </summary>
+public enum AppEventType
+{
+}
