@@ -171,19 +171,16 @@ public static class Scenes
         assets.MatchLineColors = Palette.ToArray();
 
         var notifications = Make("NotificationController").AddComponent<NotificationController>();
+        // One pair a day for a week; each notification repeats weekly.
         notifications.MorningMessages = new[]
         {
-            "Monday morning: start the week with a clean board.", "Tuesday morning: three rings, one colour, one line.",
-            "Wednesday morning: your rings are waiting.", "Thursday morning: can you beat your best today?",
-            "Friday morning: a quick game before work?", "Saturday morning: time for a long combo.",
-            "Sunday morning: relax with a few rings."
+            "Good morning! A fresh board is waiting.", "Three rings, one colour, one line. Ready?", "Your rings missed you this morning.",
+            "Can you beat your best today?", "A quick game before work?", "Morning combos taste better.", "Start the day with a clean board."
         };
         notifications.NightMessages = new[]
         {
-            "Monday night: one more game before bed?", "Tuesday night: clear a line and call it a day.",
-            "Wednesday night: halfway through the week, halfway to a new best.", "Thursday night: the board misses you.",
-            "Friday night: weekend combos start now.", "Saturday night: chase that high score.",
-            "Sunday night: end the week with a full clear."
+            "One more game before bed?", "Clear a line and call it a day.", "A new best is one drop away.", "The board misses you.",
+            "Unwind with a few rings.", "Chase that high score tonight.", "End the day with a full clear."
         };
 
         var canvas = Make("Canvas", null, true);
