@@ -62,6 +62,6 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float width, height;
+        public float height;
     }
 }
