@@ -98,7 +98,7 @@ public static class Commands
             button.onClick.Invoke();
     }
 
-    static string Describe(Rings rings)
+    public static string Describe(Rings rings)
     {
         var active = rings == null ? new Ring[0] : rings.GetComponentsInChildren<Ring>();
         return active.Length == 0 ? "empty" : string.Join(" ", active.Select(r => r.RingColor + " " + r.RingType));

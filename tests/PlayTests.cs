@@ -35,14 +35,14 @@ public class PlayTests : GameTest
         Deal(Dot, RingColor.Blue);
         var placed = Piece;
         Run("drop 1 1");
-        Assert.Equal("Blue Dot Red Large", Describe(Cell(1, 1).Rings));
+        Assert.Equal("Blue Dot Red Large", Commands.Describe(Cell(1, 1).Rings));
         Assert.True(placed == null);
 
         Deal(Large, RingColor.Green);
         var returned = Piece;
         var home = returned.transform.position;
         Run("drop 1 1");
-        Assert.Equal("Blue Dot Red Large", Describe(Cell(1, 1).Rings));
+        Assert.Equal("Blue Dot Red Large", Commands.Describe(Cell(1, 1).Rings));
         Run("drop 5 0");
         Assert.Same(returned, Piece);
         Assert.Equal(home.y, Piece.transform.position.y, 2);
@@ -79,13 +79,13 @@ public class PlayTests : GameTest
             Run($"drop 0 {v}");
         }
         Assert.Contains("score 30, best 30, combo none", Run("show"));
-        Assert.Equal("empty", Describe(Cell(0, 1).Rings));
+        Assert.Equal("empty", Commands.Describe(Cell(0, 1).Rings));
 
         // The next clearing drop chains the combo: 60 for the cell, doubled.
         Deal(Full, RingColor.Blue);
         Run("drop 2 2");
         Assert.Equal(150, GameLogic.Instance.Score);
-        Assert.Equal("empty", Describe(Cell(2, 2).Rings));
+        Assert.Equal("empty", Commands.Describe(Cell(2, 2).Rings));
         Assert.Equal(0, PlayerPrefsManager.HighScore);
 
         Deal(Large, RingColor.Blue);
@@ -112,7 +112,7 @@ public class PlayTests : GameTest
         Assert.Equal(120, GameLogic.Instance.Score);
         Assert.Contains("audio: combo_1", dropped);
         Assert.Contains("score 120, best 120, combo x2", Run("show"));
-        Assert.Equal(9, Enumerable.Range(0, 9).Count(i => Describe(Cell(i % 3, i / 3).Rings) == "empty"));
+        Assert.Equal(9, Enumerable.Range(0, 9).Count(i => Commands.Describe(Cell(i % 3, i / 3).Rings) == "empty"));
     }
 
     [Fact]
@@ -153,11 +153,5 @@ public class PlayTests : GameTest
 
         Assert.InRange(halfway, 11, 14);
         Assert.Equal("15", Scenes.Score.text);
-    }
-
-    static string Describe(Rings rings)
-    {
-        var active = rings == null ? new Ring[0] : rings.GetComponentsInChildren<Ring>();
-        return active.Length == 0 ? "empty" : string.Join(" ", active.Select(r => r.RingColor + " " + r.RingType));
     }
 }
