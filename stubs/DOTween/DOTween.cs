@@ -263,15 +263,14 @@ namespace DG.Tweening
             return DOTween.Make(target, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), (a, e) => Lerp(a, endValue, e), duration);
         }
 
-        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        static Tweener Fade(Object target, Func<Color> get, Action<Color> set, float endValue, float duration)
         {
-            return DOTween.Make(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), (a, e) => Lerp(a, endValue, e), duration);
+            return DOTween.Make(target, () => get().a, a => set(new Color(get().r, get().g, get().b, a)), (a, e) => Lerp(a, endValue, e), duration);
         }
 
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-        {
-            return DOTween.Make(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), (a, e) => Lerp(a, endValue, e), duration);
-        }
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) => Fade(target, () => target.color, c => target.color = c, endValue, duration);
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) => Fade(target, () => target.color, c => target.color = c, endValue, duration);
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
