@@ -382,12 +382,13 @@ public class GameLogic : MonoSingleton<GameLogic> {
     public bool CheckHorizontalMatch(int row, Rings rings)
     {
         bool check = false;
+        HashSet<RingColor> checkedColors = new HashSet<RingColor>();
 
         // Each active colour in the placed set is tested on its own, so two colours in one set can
         // complete two separate lines.
         foreach (KeyValuePair<RingType, Ring> kvp in rings.Slots)
         {
-            if (kvp.Value.gameObject.activeSelf)
+            if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
                 List<Ring> indices = new List<Ring>();
 
@@ -444,10 +445,11 @@ public class GameLogic : MonoSingleton<GameLogic> {
     public bool CheckVerticalMatch(int col, Rings rings)
     {
         bool check = false;
+        HashSet<RingColor> checkedColors = new HashSet<RingColor>();
 
         foreach (KeyValuePair<RingType, Ring> kvp in rings.Slots)
         {
-            if (kvp.Value.gameObject.activeSelf)
+            if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
                 RingColor color = kvp.Value.RingColor;
 
@@ -499,10 +501,11 @@ public class GameLogic : MonoSingleton<GameLogic> {
     public bool CheckLeftSloppyMatch(Rings rings)
     {
         bool check = false;
+        HashSet<RingColor> checkedColors = new HashSet<RingColor>();
 
         foreach (KeyValuePair<RingType, Ring> kvp in rings.Slots)
         {
-            if (kvp.Value.gameObject.activeSelf)
+            if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
                 List<Ring> indices = new List<Ring>();
                 RingColor color = kvp.Value.RingColor;
@@ -552,10 +555,11 @@ public class GameLogic : MonoSingleton<GameLogic> {
     public bool CheckRightSloppyMatch(Rings rings)
     {
         bool check = false;
+        HashSet<RingColor> checkedColors = new HashSet<RingColor>();
 
         foreach (KeyValuePair<RingType, Ring> kvp in rings.Slots)
         {
-            if (kvp.Value.gameObject.activeSelf)
+            if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
                 List<Ring> indices = new List<Ring>();
                 RingColor color = kvp.Value.RingColor;

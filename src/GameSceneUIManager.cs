@@ -332,7 +332,8 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
         }
         else {
             // Running tweens on the transform are killed and the scale reset, so repeated punches
-            // don't compound.
+            // don't compound; a fade-out still running is killed too, so it can't hide the counter.
+            _textCombo.DOKill(false);
             _textCombo.transform.DOKill(false);
             _textCombo.transform.localScale = Vector3.one;
 
@@ -354,6 +355,8 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
         // Finishing the tutorial grants 5 charges, slides the bin in over 0.4 s, and shows the
         // settings button.
         PlayerPrefsManager.BinNum = 5;
+        ShowBinNumAnime(5);
+        UpdateBinNum(5);
         var savedPosition = _buttonBin.transform.position;
         _buttonBin.gameObject.SetActive(true);
         _buttonBin.transform.position = new Vector3(-Screen.width / 200f, _buttonBin.transform.position.y);

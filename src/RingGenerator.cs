@@ -130,10 +130,10 @@ public class RingGenerator : MonoSingleton<RingGenerator> {
 
             if (GameLogic.Instance.possibleRingsIndex.Contains(i) || (GameLogic.Instance.possibleRingsIndex.Count == 0)) {
                 temp += _ringScoreWeights[i];
-            }
-            if (randomValue >= (totalWeight - temp)) {
+                if (randomValue >= (totalWeight - temp)) {
 
-                return i;
+                    return i;
+                }
             }
         }
 

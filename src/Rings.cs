@@ -238,7 +238,7 @@ public class Rings : MonoBehaviour
         mouseWorldPos = new Vector3(mouseWorldPos.x, mouseWorldPos.y);
 
         var offset = mouseWorldPos - _selectOffsetVector;
-        transform.position = new Vector3(offset.x, offset.y + SelectOffsetY);
+        transform.position = new Vector3(offset.x, offset.y);
 
     }
 

@@ -10,6 +10,7 @@ public class PlayTests : GameTest
     [Fact]
     public void TutorialTakesOnlyTheScriptedCellAndEndsWithAClearedLine()
     {
+        PlayerPrefs.SetInt("BinNum", 0);
         Boot(tutorialDone: false);
         Assert.Contains("buttons: ButtonRetry, ButtonMusic, ButtonSound", Run("show"));
 
@@ -22,6 +23,7 @@ public class PlayTests : GameTest
         Assert.Contains("Blue Dot", shown);
         Assert.DoesNotContain("Red Large", shown.Split("piece:")[0]);
         Assert.Contains("buttons: ButtonBin, ButtonSetting", shown);
+        Assert.Contains("bin: 5", shown);
         Assert.Equal(1, PlayerPrefsManager.TutorialIndex);
         Assert.False(PlayerPrefsManager.FirstEnter);
     }
@@ -113,6 +115,16 @@ public class PlayTests : GameTest
         Assert.Contains("audio: combo_1", dropped);
         Assert.Contains("score 120, best 120, combo x2", Run("show"));
         Assert.Equal(9, Enumerable.Range(0, 9).Count(i => Commands.Describe(Cell(i % 3, i / 3).Rings) == "empty"));
+
+        // Two rings of one colour in the dropped set count their line once.
+        foreach (var v in new[] { 0, 1 })
+        {
+            Deal(Large, RingColor.Red);
+            Run($"drop 0 {v}");
+        }
+        Deal(new[] { RingType.Dot, RingType.Large }, RingColor.Red);
+        Run("drop 0 2");
+        Assert.Equal(180, GameLogic.Instance.Score);
     }
 
     [Fact]
@@ -130,6 +142,16 @@ public class PlayTests : GameTest
             Assert.Single(rings);
             Assert.True((int)rings[0].RingColor < 4);
         }
+
+        // Only shapes that some cell can take are dealt.
+        GameLogic.Instance.possibleRingsIndex.AddRange(new[] { 0, 1 });
+        for (int i = 0; i < 100; i++)
+        {
+            generator.GenerateRings();
+            Commands.Frames(0.1f);
+            Assert.NotEqual(RingType.Large, Piece.GetComponentsInChildren<Ring>().Single().RingType);
+        }
+        GameLogic.Instance.possibleRingsIndex.Clear();
 
         GameLogic.Instance.Score = 400;
         GameLogic.Instance.possibleRingsIndex.Add(6);
