@@ -71,12 +71,9 @@ public static class Commands
             Console.WriteLine("the piece cannot be grabbed");
             return;
         }
-        for (int i = 0; i < 2; i++)
-        {
-            Input.mousePosition += camera.WorldToScreenPoint(Cell(h, v)) - camera.WorldToScreenPoint(piece.transform.position);
-            piece.gameObject.SendMessage("OnMouseDrag");
-            Player.RunFrame(FrameLength);
-        }
+        Input.mousePosition += camera.WorldToScreenPoint(Cell(h, v)) - camera.WorldToScreenPoint(piece.transform.position);
+        piece.gameObject.SendMessage("OnMouseDrag");
+        Player.RunFrame(FrameLength);
         piece.gameObject.SendMessage("OnMouseUp");
     }
 
