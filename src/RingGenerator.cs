@@ -114,23 +114,22 @@ public class RingGenerator : MonoSingleton<RingGenerator> {
     /// non-empty. Random.Range excludes its int maximum, so the draw is 0..totalWeight.
     /// </summary>
     public int GetRandomRings(int maxIndex) {
-        int totalWeight;
-        totalWeight = 0;
+        int totalWeight = 0;
         for (int i = 0; i < maxIndex; i++) {
             if (GameLogic.Instance.possibleRingsIndex.Contains(i) || (GameLogic.Instance.possibleRingsIndex.Count == 0)) {
                 totalWeight += _ringScoreWeights[i];
             }
         }
         Debug.Log(totalWeight);
-        var randomValue = Random.Range(0, totalWeight + 1); ;
-        var temp = 0;
+        var randomValue = Random.Range(0, totalWeight + 1);
+        var weightSeg = 0;
         // The walk goes from the highest index down. With weights {5,3}, draws 5..8 give index 1
         // and draws 0..4 give index 0. With maxIndex 0 the result is 0.
         for (int i = maxIndex - 1; i >= 0; i--) {
 
             if (GameLogic.Instance.possibleRingsIndex.Contains(i) || (GameLogic.Instance.possibleRingsIndex.Count == 0)) {
-                temp += _ringScoreWeights[i];
-                if (randomValue >= (totalWeight - temp)) {
+                weightSeg += _ringScoreWeights[i];
+                if (randomValue >= (totalWeight - weightSeg)) {
 
                     return i;
                 }
@@ -153,21 +152,21 @@ public class RingGenerator : MonoSingleton<RingGenerator> {
         }
 
         var availableColorIndex = new List<int>();
-        var temp = 0;
+        var totalWeight = 0;
         for (int i = 0; i < maxIndex; i++) {
             if (!currentColors.Contains(i)) {
                 availableColorIndex.Add(i);
-                temp += _ringColorWeights[i];
+                totalWeight += _ringColorWeights[i];
             }
         }
 
 
-        var randomValue = Random.Range(0, temp + 1);
+        var randomValue = Random.Range(0, totalWeight + 1);
 
         var weightSeg = 0;
         for (int i = availableColorIndex.Count - 1; i >= 0; i--) {
             weightSeg += _ringColorWeights[availableColorIndex[i]];
-            if (randomValue >= (temp - weightSeg)) {
+            if (randomValue >= (totalWeight - weightSeg)) {
                 currentColors.Add(availableColorIndex[i]);
                 return availableColorIndex[i];
             }
