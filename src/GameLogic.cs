@@ -348,7 +348,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
 
     void ShowMatchLineEffect(Rings rings, RingColor color, MatchDirection direction)
     {
-        SpriteRenderer line = Instantiate(_matchLinePrefab as SpriteRenderer);
+        SpriteRenderer line = Instantiate(_matchLinePrefab);
 
         line.color = MonoSingleton<AssetManager>.Instance.MatchLineColors[(int)color];
 
@@ -390,7 +390,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
         {
             if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
-                List<Ring> indices = new List<Ring>();
+                List<Ring> lineRings = new List<Ring>();
 
                 RingColor color = kvp.Value.RingColor;
 
@@ -403,13 +403,13 @@ public class GameLogic : MonoSingleton<GameLogic> {
                     if (list.Count > 0)
                     {
                         foreach (Ring ring in list)
-                            indices.Add(ring);
+                            lineRings.Add(ring);
                     }
                     else
                     {
                         // A cell with no ring of this colour breaks the line, so rings collected
                         // from earlier cells are dropped.
-                        indices.Clear();
+                        lineRings.Clear();
                         break;
                     }
                 }
@@ -417,14 +417,14 @@ public class GameLogic : MonoSingleton<GameLogic> {
                 // Worked example: three matching rings (one per cell) give 3/3 + 0 = 1, which is
                 // 30 points. Four rings give 1 + 1 = 2, which is 60. Five rings give 1 + 2 = 3,
                 // which is 90. Zero rings add nothing.
-                _currMatchScore += (indices.Count / 3 + (indices.Count % 3)) * 30;
+                _currMatchScore += (lineRings.Count / 3 + (lineRings.Count % 3)) * 30;
 
-                foreach (Ring ring in indices)
+                foreach (Ring ring in lineRings)
                 {
                     AddMatchedRing(ring);
                 }
 
-                if (indices.Count > 0)
+                if (lineRings.Count > 0)
                 {
                     check = true;
 
@@ -453,7 +453,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
             {
                 RingColor color = kvp.Value.RingColor;
 
-                List<Ring> indices = new List<Ring>();
+                List<Ring> lineRings = new List<Ring>();
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -464,23 +464,23 @@ public class GameLogic : MonoSingleton<GameLogic> {
                     if (list.Count > 0)
                     {
                         foreach (Ring ring in list)
-                            indices.Add(ring);
+                            lineRings.Add(ring);
                     }
                     else
                     {
-                        indices.Clear();
+                        lineRings.Clear();
                         break;
                     }
                 }
 
-                _currMatchScore += (indices.Count / 3 + (indices.Count % 3)) * 30;
+                _currMatchScore += (lineRings.Count / 3 + (lineRings.Count % 3)) * 30;
 
-                foreach (Ring ring in indices)
+                foreach (Ring ring in lineRings)
                 {
                     AddMatchedRing(ring);
                 }
 
-                if(indices.Count > 0)
+                if(lineRings.Count > 0)
                 {
                     check = true;
 
@@ -507,7 +507,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
         {
             if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
-                List<Ring> indices = new List<Ring>();
+                List<Ring> lineRings = new List<Ring>();
                 RingColor color = kvp.Value.RingColor;
 
                 for (int i = 0; i < 3; i++)
@@ -519,23 +519,23 @@ public class GameLogic : MonoSingleton<GameLogic> {
                     if (list.Count > 0)
                     {
                         foreach (Ring ring in list)
-                            indices.Add(ring);
+                            lineRings.Add(ring);
                     }
                     else
                     {
-                        indices.Clear();
+                        lineRings.Clear();
                         break;
                     }
                 }
 
-                _currMatchScore += (indices.Count / 3 + (indices.Count % 3)) * 30;
+                _currMatchScore += (lineRings.Count / 3 + (lineRings.Count % 3)) * 30;
 
-                foreach (Ring ring in indices)
+                foreach (Ring ring in lineRings)
                 {
                     AddMatchedRing(ring);
                 }
 
-                if (indices.Count > 0)
+                if (lineRings.Count > 0)
                 {
                     check = true;
 
@@ -561,7 +561,7 @@ public class GameLogic : MonoSingleton<GameLogic> {
         {
             if (kvp.Value.gameObject.activeSelf && checkedColors.Add(kvp.Value.RingColor))
             {
-                List<Ring> indices = new List<Ring>();
+                List<Ring> lineRings = new List<Ring>();
                 RingColor color = kvp.Value.RingColor;
 
                 for (int i = 2; i >= 0; i--)
@@ -573,23 +573,23 @@ public class GameLogic : MonoSingleton<GameLogic> {
                     if (list.Count > 0)
                     {
                         foreach (Ring ring in list)
-                            indices.Add(ring);
+                            lineRings.Add(ring);
                     }
                     else
                     {
-                        indices.Clear();
+                        lineRings.Clear();
                         break;
                     }
                 }
 
-                _currMatchScore += (indices.Count / 3 + (indices.Count % 3)) * 30;
+                _currMatchScore += (lineRings.Count / 3 + (lineRings.Count % 3)) * 30;
 
-                foreach (Ring ring in indices)
+                foreach (Ring ring in lineRings)
                 {
                     AddMatchedRing(ring);
                 }
 
-                if (indices.Count > 0)
+                if (lineRings.Count > 0)
                 {
                     _combo++;
                     ShowMatchLineEffect(rings, color, MatchDirection.LeftSloppy);
@@ -608,10 +608,10 @@ public class GameLogic : MonoSingleton<GameLogic> {
     /// </summary>
     List<Ring> CheckHaveSameColor(RingColor color, Rings rings)
     {
-        List<Ring> indices = new List<Ring>();
+        List<Ring> sameColorRings = new List<Ring>();
 
         if (rings == null)
-            return indices;
+            return sameColorRings;
 
         foreach (KeyValuePair<RingType, Ring> kvp in rings.Slots)
         {
@@ -619,12 +619,12 @@ public class GameLogic : MonoSingleton<GameLogic> {
             {
                 if (kvp.Value.RingColor == color)
                 {
-                    indices.Add(kvp.Value);
+                    sameColorRings.Add(kvp.Value);
                 }
             }
         }
 
-        return indices;
+        return sameColorRings;
     }
 
     /// <summary>
