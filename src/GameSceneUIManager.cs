@@ -68,8 +68,8 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
             _buttonBin.gameObject.SetActive(false);
             _buttonSetting.gameObject.SetActive(false);
         }
-        var soundMute = PlayerPrefs.GetInt("SoundMuted") == 1 ? true : false;
-        var musicMute = PlayerPrefs.GetInt("MusicMuted") == 1 ? true : false;
+        var soundMute = PlayerPrefs.GetInt("SoundMuted") == 1;
+        var musicMute = PlayerPrefs.GetInt("MusicMuted") == 1;
         SetSoundMuted(soundMute);
         SetMusicMuted(musicMute);
 
@@ -77,7 +77,7 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
 
         // The gauge is set directly, without animation, so that ShowBinNumAnime compares against
         // the saved level. For example, 3 charges gives a fill of 0.6.
-        binNumImage.fillAmount = (float)binNum / 5f;
+        binNumImage.fillAmount = binNum / 5f;
 
         UpdateBinNum(binNum);
         AudioManager.Instance.PlaySound("Sounds/game_start", 3.6f);
@@ -94,7 +94,7 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
         }
         // Width/height of at least 9/16 uses the standard dots. For example, 1080x1920 is 0.5625,
         // while 1080x2340 is about 0.46 and gets the full-screen dots.
-        if ((float)Screen.width * 1.0f / (float)Screen.height >= 9.0f / 16.0f) {
+        if ((float)Screen.width / Screen.height >= 9.0f / 16.0f) {
             _dotsStandard.SetActive(true);
             _dotsFullScreen.SetActive(false);
         }
@@ -229,14 +229,14 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
         // A rising fill always steps through 0.2, 0.4 … 1.0, whatever binNum is. Each step is a
         // 0.08 s fill plus a 0.08 s pause, 0.8 s in all. The Button component is disabled
         // meanwhile so clicks are ignored; a falling count uses one 0.2 s tween.
-        if (binNumImage.fillAmount < (float)binNum / 5.0f) {
+        if (binNumImage.fillAmount < binNum / 5.0f) {
             _buttonBin.enabled = false;
 
             AudioManager.Instance.PlaySound("Sounds/dustbin_refill", 3.6f);
 
             Sequence mySequence = DOTween.Sequence();
             for (int i = 0; i < 5; i++) {
-                mySequence.Append(binNumImage.DOFillAmount((float)(i + 1) / 5.0f, 0.08f));
+                mySequence.Append(binNumImage.DOFillAmount((i + 1) / 5.0f, 0.08f));
                 mySequence.AppendInterval(0.08f);
             }
 
@@ -245,7 +245,7 @@ public class GameSceneUIManager : MonoSingleton<GameSceneUIManager> {
             });
         }
         else {
-            binNumImage.DOFillAmount((float)binNum / 5.0f, 0.2f);
+            binNumImage.DOFillAmount(binNum / 5.0f, 0.2f);
         }
     }
 
