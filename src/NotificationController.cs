@@ -39,16 +39,16 @@ public class NotificationController: MonoBehaviour
     {
         var now = DateTime.Now;
         // Day offset is 1 + id: id 0 fires tomorrow at 09:00, id 2 three days ahead.
-        var twoDaysFromNowAt9 = DateTime.Today + TimeSpan.FromDays(1 + id) + TimeSpan.FromHours(_morning);
-        var delayMorning = twoDaysFromNowAt9.Subtract(now);
+        var morningTime = DateTime.Today + TimeSpan.FromDays(1 + id) + TimeSpan.FromHours(_morning);
+        var delayMorning = morningTime.Subtract(now);
         SendNotification(id, delayMorning, MorningMessages[id]);
     }
     
     void CreateNightNotification(int id)
     {
         var now = DateTime.Now;
-        var twoDaysFromNowAt21 = DateTime.Today + TimeSpan.FromDays(1 + id) + TimeSpan.FromHours(_night);
-        var delayNight = twoDaysFromNowAt21.Subtract(now);
+        var nightTime = DateTime.Today + TimeSpan.FromDays(1 + id) + TimeSpan.FromHours(_night);
+        var delayNight = nightTime.Subtract(now);
         var message = NightMessages[id];
         // Night ids follow morning ids; with 7 messages, morning uses 0–6 and night 7–13.
         SendNotification(id + MorningMessages.Length, delayNight, message);
