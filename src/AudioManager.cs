@@ -14,8 +14,7 @@ public class AudioManager : MonoSingleton<AudioManager> {
     /// AudioSource clamps volume to 0..1, so 3.6 acts as full volume.
     /// </summary>
     public void PlaySound(string path, float volume = 3.6f) {
-        AudioClip clip = null;
-        clip = Resources.Load<AudioClip>(path);
+        AudioClip clip = Resources.Load<AudioClip>(path);
         _soundEffect.volume = volume;
         this.PlaySound(clip);
     }

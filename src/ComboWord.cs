@@ -22,19 +22,19 @@ public class ComboWord : MonoBehaviour
 	{
 		_image = GetComponent<Image>();
 		_image.sprite = comboImages[_combo];
-		base.transform.localScale = Vector3.zero;
+		transform.localScale = Vector3.zero;
 		_image.color = new Color(1f, 1f, 1f, 0f);
 		MonoSingleton<AudioManager>.Instance.PlaySound("Sounds/ComboSounds/combo_" + (_combo + 1), 3.6f);
 		// Pop in over 0.4s, hold 0.4s, shrink and fade out over 0.4s, then destroy itself, so each
 		// word lives 1.2s.
-		DOTween.Sequence().Append(base.transform.DOScale(Vector3.one, 0.4f)).Join(_image.DOFade(1f, 0.4f))
+		DOTween.Sequence().Append(transform.DOScale(Vector3.one, 0.4f)).Join(_image.DOFade(1f, 0.4f))
 			.AppendInterval(0.4f)
-			.Append(base.transform.DOScale(Vector3.zero, 0.4f))
+			.Append(transform.DOScale(Vector3.zero, 0.4f))
 			.Join(_image.DOFade(0f, 0.4f))
 			.Play()
 			.OnComplete(delegate
 			{
-				Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			});
 	}
 }

@@ -11,7 +11,7 @@ public class InitGame : MonoBehaviour
 		Application.targetFrameRate = 60;
 		// Kept across scene loads so the authentication callback can still run after GameScene
 		// opens.
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 		Input.multiTouchEnabled = false;
 		InitGamePlayServices();
 		PlayGamesPlatform.Instance.Authenticate(delegate(bool success)
